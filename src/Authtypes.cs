@@ -1,0 +1,5 @@
+public enum Authtypes
+{
+    None,
+    Silent
+}

@@ -1,0 +1,62 @@
+// Stand-in for Unity's engine (UnityEngine): coroutine handles and yield instructions, Time.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly IEnumerator routine;
+        internal readonly string methodName;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal object wait;
+        internal double due;
+        internal int frame;
+        internal bool done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            this.owner = owner;
+            this.routine = routine;
+            this.methodName = methodName;
+            stack.Push(routine);
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSecondsRealtime(float time) { seconds = time; }
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get { return isDone ? 1f : 0f; } }
+        public bool allowSceneActivation { get; set; } = true;
+    }
+
+    /// <summary>Game time: every frame lasts Engine.Step; real time and game time are the same.</summary>
+    public static class Time
+    {
+        internal static double timeAsDouble { get { return Engine.frame * (double)Engine.Step; } }
+        public static float time { get { return (float)timeAsDouble; } }
+        public static float deltaTime { get { return Engine.Step; } }
+        public static float fixedDeltaTime { get { return Engine.Step; } }
+        public static float unscaledDeltaTime { get { return Engine.Step; } }
+        public static float realtimeSinceStartup { get { return (float)timeAsDouble; } }
+        public static int frameCount { get { return Engine.frame; } }
+        public static float timeScale { get; set; } = 1f;
+    }
+}
