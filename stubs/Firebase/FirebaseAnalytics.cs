@@ -17,7 +17,7 @@ namespace Firebase.Analytics
 
     public static class FirebaseAnalytics
     {
-        public static readonly List<FirebaseEvent> Events = new List<FirebaseEvent>();
+        public static List<FirebaseEvent> Events = new List<FirebaseEvent>();
 
         public static void LogEvent(string name) { LogEvent(name, new Parameter[0]); }
 

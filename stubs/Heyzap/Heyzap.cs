@@ -64,7 +64,7 @@ namespace Heyzap
     public static class HZInterstitialAd
     {
         public delegate void AdDisplayListener(string state, string tag);
-        static readonly AdUnit unit = new AdUnit("interstitial", "hide");
+        static AdUnit unit = new AdUnit("interstitial", "hide");
 
         public static void Fetch() { unit.Fetch(); }
         public static bool IsAvailable() { return unit.IsAvailable; }
@@ -75,7 +75,7 @@ namespace Heyzap
     public static class HZIncentivizedAd
     {
         public delegate void AdDisplayListener(string state, string tag);
-        static readonly AdUnit unit = new AdUnit("incentivized", "incentivized_result_complete");
+        static AdUnit unit = new AdUnit("incentivized", "incentivized_result_complete");
 
         public static void Fetch() { unit.Fetch(); }
         public static bool IsAvailable() { return unit.IsAvailable; }
@@ -85,7 +85,7 @@ namespace Heyzap
 
     public static class HZVideoAd
     {
-        static readonly AdUnit unit = new AdUnit("video", "hide");
+        static AdUnit unit = new AdUnit("video", "hide");
 
         public static void Fetch() { unit.Fetch(); }
         public static bool IsAvailable() { return unit.IsAvailable; }

@@ -43,7 +43,7 @@ namespace PlayFab
             return current;
         }
 
-        internal static readonly JsonSerializerSettings Wire = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore };
+        internal static JsonSerializerSettings Wire = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore };
 
         internal class Rejection : Exception
         {

@@ -20,8 +20,8 @@ namespace UnityEngine
     /// <summary>Touches last one frame; on the phone the first touch also stands for mouse button 0.</summary>
     public static class Input
     {
-        static readonly List<Touch> current = new List<Touch>();
-        static readonly HashSet<int> overUI = new HashSet<int>();
+        static List<Touch> current = new List<Touch>();
+        static HashSet<int> overUI = new HashSet<int>();
 
         /// <summary>The host's finger for the next frame; overUI marks it as on the UI.</summary>
         public static void SetTouch(Touch touch, bool onUI)

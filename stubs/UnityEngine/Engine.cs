@@ -21,7 +21,7 @@ namespace UnityEngine
         static List<Invocation> invokes = new List<Invocation>();
         static List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
         static List<Action> later = new List<Action>();
-        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+        static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static int suspended;
         internal static int frame;
 
@@ -435,7 +435,7 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Transform) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                    if (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                         f.SetValue(to, CopyValue(f.GetValue(from), map));
         }
 

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static Dictionary<string, object> values = new Dictionary<string, object>();
 
         static T Get<T>(string key, T defaultValue)
         {

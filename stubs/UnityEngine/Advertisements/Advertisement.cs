@@ -14,7 +14,7 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         static bool initialized, initializing;
-        static readonly HashSet<string> playing = new HashSet<string>();
+        static HashSet<string> playing = new HashSet<string>();
 
         public static void Initialize(string gameId, bool testMode)
         {

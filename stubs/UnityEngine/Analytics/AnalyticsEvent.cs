@@ -10,7 +10,7 @@ namespace UnityEngine.Analytics
 
     public static class AnalyticsEvent
     {
-        public static readonly List<CustomEventRecord> Events = new List<CustomEventRecord>();
+        public static List<CustomEventRecord> Events = new List<CustomEventRecord>();
 
         public static AnalyticsResult Custom(string eventName, IDictionary<string, object> eventData = null)
         {

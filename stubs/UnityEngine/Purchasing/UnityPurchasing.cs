@@ -10,7 +10,7 @@ namespace UnityEngine.Purchasing
 {
     public class StandardPurchasingModule : IPurchasingModule
     {
-        static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
+        static StandardPurchasingModule instance = new StandardPurchasingModule();
         public static StandardPurchasingModule Instance() { return instance; }
     }
 
@@ -32,8 +32,8 @@ namespace UnityEngine.Purchasing
     public static class UnityPurchasing
     {
         internal const string PackageName = "com.evralix.fireworksar";
-        static readonly byte[] storeKey = RandomNumberGenerator.GetBytes(32);
-        static readonly Dictionary<string, string> issued = new Dictionary<string, string>();
+        static byte[] storeKey = RandomNumberGenerator.GetBytes(32);
+        static Dictionary<string, string> issued = new Dictionary<string, string>();
         static bool payNext;
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)

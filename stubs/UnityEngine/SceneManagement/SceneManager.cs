@@ -7,7 +7,7 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
+        static Dictionary<int, Action> scenes = new Dictionary<int, Action>();
 
         /// <summary>The host registers the code that builds the scene at this build index.</summary>
         public static void Register(int buildIndex, Action build) { scenes[buildIndex] = build; }
