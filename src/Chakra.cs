@@ -72,7 +72,7 @@ public class Chakra : Fireworks
 
     IEnumerator GraduallyDecreaseVelocity()
     {
-        while (currentRigidbody.angularVelocity.y > 0)
+        while (currentRigidbody.angularVelocity.y < 0)
         {
             _curveXinput += 1/_velocityDecreaseTimePeriod * Time.deltaTime;
             _curveXinput = Mathf.Clamp(_curveXinput, 0, 1);

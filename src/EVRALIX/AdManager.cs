@@ -103,6 +103,7 @@ namespace EVRALIX{
             SelectAdSDK();
             
             UserAccountManager.Instance.OnAccountSynced += OnAccountSynced;
+            IAPManager.Instance.OnPurchaseSuccess += IAPPurchase;
             // Ad jobs begin 20 seconds after Start, independent of account sync.
             Invoke("DelayedJob", 20f);
         }
@@ -155,8 +156,8 @@ namespace EVRALIX{
         }
 
         /// <summary>
-        /// Only the Heyzap choice assigns a backend; for any other value the field stays null and
-        /// its Init call throws, so all three formats must be set to Heyzap.
+        /// Only the Heyzap and Unity choices assign a backend; for any other value the field stays
+        /// null and its Init call throws, so each format must be set to Heyzap or Unity.
         /// </summary>
         public void SelectAdSDK()
         {
@@ -165,6 +166,7 @@ namespace EVRALIX{
                 adSDK_Banner = AdSDK.Heyzap;
                 iAdManagerBanner = Singleton<HeyzapAdManager>.Instance;
             }
+            else if (adSDK_Banner == AdSDK.Unity) iAdManagerBanner = Singleton<UnityAdManager>.Instance;
             iAdManagerBanner.Init();
 
             if (adSDK_Interstitial == AdSDK.Heyzap)
@@ -173,6 +175,7 @@ namespace EVRALIX{
                 
                 iAdManagerInterstitial = Singleton<HeyzapAdManager>.Instance;
             }
+            else if (adSDK_Interstitial == AdSDK.Unity) iAdManagerInterstitial = Singleton<UnityAdManager>.Instance;
 
             iAdManagerInterstitial.Init();
 
@@ -182,6 +185,7 @@ namespace EVRALIX{
                
                 iAdManagerRewardVideo = Singleton<HeyzapAdManager>.Instance;
             }
+            else if (adSDK_Reward == AdSDK.Unity) iAdManagerRewardVideo = Singleton<UnityAdManager>.Instance;
             iAdManagerRewardVideo.Init();
             // Raised only after all three backends have been initialised.
             OnInitialized?.Invoke();
