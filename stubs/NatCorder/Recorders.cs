@@ -1,6 +1,6 @@
 // Stand-in for NatCorder's recorders (NatCorderU.Core.Recorders): the camera recorder is a
 // component on the camera that counts the frames it records while NatCorder is recording; the
-// audio recorder holds its source (muting it when asked) until disposed.
+// audio recorder holds its source (muting it when asked) or its listener until disposed.
 using System;
 using UnityEngine;
 using NatCorderU.Core.Clocks;
@@ -48,6 +48,7 @@ namespace NatCorderU.Core.Recorders
         bool disposed;
 
         readonly IClock clock;
+        AudioListener listener;
 
         AudioRecorder(AudioSource source, bool mute, IClock clock)
         {
@@ -60,7 +61,7 @@ namespace NatCorderU.Core.Recorders
             }
         }
 
-        public static AudioRecorder Create(AudioListener audioListener, IClock clock = null) { return new AudioRecorder(null, false, clock); }
+        public static AudioRecorder Create(AudioListener audioListener, IClock clock = null) { return new AudioRecorder(null, false, clock) { listener = audioListener }; }
         public static AudioRecorder Create(AudioSource audioSource, bool mute = false, IClock clock = null) { return new AudioRecorder(audioSource, mute, clock); }
 
         public void Dispose()
