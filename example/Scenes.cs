@@ -238,7 +238,7 @@ public static class Scenes
             ("_tutorialPrefab", tutorial),
             ("_tutorialHandler", handler),
             ("_spawnOffset", new Vector3(0, 0.05f, 0)),
-            ("_tutorialDisableObjects", new List<GameObject> { modePanel, side, inventory, recordHolder }));
+            ("_tutorialDisableObjects", new List<GameObject> { modePanel, side, inventory }));
     }
 
     static GameObject Rounded(string name, Transform parent, Vector2 size)
