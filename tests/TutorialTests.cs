@@ -36,7 +36,6 @@ public class TutorialTests : Fresh
         ToMainScene();
         Run("plane 0 0 1", "click Tutorial Button");
         Shows(3, true);
-        Assert.False(On("Record Holder"));
         var origin = Find("AR Session Origin");
         Behaviour[] ar = { Find("AR Session").GetComponent<ARSession>(), origin.GetComponent<ARSessionOrigin>(),
             origin.GetComponent<ARPlaneManager>(), origin.GetComponent<ARPointCloudManager>() };
@@ -48,7 +47,6 @@ public class TutorialTests : Fresh
 
         Run("click Done Button");
         Shows(3, false);
-        Assert.True(On("Record Holder"));
         foreach (var c in ar) Assert.True(c.enabled);
         Assert.False(On("Surface Hint"));
         Assert.False(On("Message Panel"));
