@@ -29,6 +29,7 @@ namespace PlayFab
         [JsonIgnore] public string DisplayName;
         [JsonIgnore] public readonly HashSet<string> LinkedLogins = new HashSet<string>();
         [JsonIgnore] public readonly Dictionary<string, int> Statistics = new Dictionary<string, int>();
+        [JsonIgnore] public readonly List<List<StatisticUpdate>> StatisticCalls = new List<List<StatisticUpdate>>();
         [JsonIgnore] public readonly List<WriteClientPlayerEventRequest> PlayerEvents = new List<WriteClientPlayerEventRequest>();
         [JsonIgnore] public readonly List<CloudScriptCall> CloudScriptCalls = new List<CloudScriptCall>();
 
@@ -139,6 +140,7 @@ namespace PlayFab
         internal UpdatePlayerStatisticsResult UpdateStatistics(List<StatisticUpdate> statistics)
         {
             if (statistics == null) throw new Rejection(PlayFabErrorCode.InvalidParams, "Statistics are required");
+            StatisticCalls.Add(statistics);
             foreach (var s in statistics) Statistics[s.StatisticName] = s.Value;
             return new UpdatePlayerStatisticsResult();
         }
