@@ -10,8 +10,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
@@ -19,7 +17,7 @@ namespace UnityEngine
             get
             {
                 foreach (var o in Engine.Live(typeof(Camera)))
-                    if (o is Camera c && c.enabled && c.CompareTag("MainCamera")) return c;
+                    if (o is Camera c && c.enabled && c.tag == "MainCamera") return c;
                 return null;
             }
         }
@@ -51,14 +49,9 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length { get { return frequency == 0 ? 0f : (float)samples / frequency; } }
-
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name };
         }
     }
 
@@ -67,7 +60,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool mute;
         public bool loop;
-        public float volume = 1f;
         public int timeSamples;
         public bool isPlaying { get; private set; }
 
@@ -84,10 +76,7 @@ namespace UnityEngine
         }
     }
 
-    public struct AnimatorClipInfo
-    {
-        public float weight;
-    }
+    public struct AnimatorClipInfo { }
 
     public class Animator : Behaviour
     {
@@ -102,14 +91,7 @@ namespace UnityEngine
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
-        {
-            var clips = new AnimatorClipInfo[clipCount];
-            for (int i = 0; i < clipCount; i++) clips[i].weight = 1f / clipCount;
-            return clips;
-        }
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[clipCount]; }
     }
 
     public class Texture : Object
@@ -146,11 +128,10 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
+            return new Sprite { texture = texture, rect = rect };
         }
     }
 
@@ -158,9 +139,7 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetColor(string name, Color value) { colors[name] = value; }
-        public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : Color.white; }
     }
 
     public class Renderer : Component
@@ -187,8 +166,6 @@ namespace UnityEngine
         [SerializeField] List<Vector3> positions = new List<Vector3>();
         public Gradient colorGradient;
         public float startWidth = 0.1f;
-        public float endWidth = 0.1f;
-        public bool useWorldSpace = true;
 
         public int positionCount
         {
@@ -201,11 +178,6 @@ namespace UnityEngine
         }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
         public Vector3 GetPosition(int index) { return positions[index]; }
-        public int GetPositions(Vector3[] result)
-        {
-            positions.CopyTo(0, result, 0, Math.Min(result.Length, positions.Count));
-            return positions.Count;
-        }
 
         /// <summary>Drops points that lie within tolerance of the line (Ramer–Douglas–Peucker).</summary>
         public void Simplify(float tolerance)
@@ -262,7 +234,6 @@ namespace UnityEngine
 
         /// <summary>Plays while active, until Stop, or until its duration has run when it does not loop.</summary>
         public bool isPlaying { get { return playing && gameObject.activeInHierarchy && (loop || Time.timeAsDouble - startTime < duration); } }
-        public bool isStopped { get { return !isPlaying; } }
 
         public void Play()
         {
@@ -325,7 +296,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -370,7 +340,7 @@ namespace UnityEngine
             bool hit = false;
             foreach (var c in Colliders(layerMask))
             {
-                if (c.isTrigger || !c.bounds.IntersectRay(ray, out float distance) || distance > maxDistance) continue;
+                if (!c.bounds.IntersectRay(ray, out float distance) || distance > maxDistance) continue;
                 if (hit && distance >= hitInfo.distance) continue;
                 hit = true;
                 hitInfo = new RaycastHit { collider = c, distance = distance, point = ray.GetPoint(distance), normal = -ray.direction };

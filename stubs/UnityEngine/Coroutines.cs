@@ -43,8 +43,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     /// <summary>Game time: every frame lasts Engine.Step; real time and game time are the same.</summary>
@@ -54,9 +52,5 @@ namespace UnityEngine
         public static float time { get { return (float)timeAsDouble; } }
         public static float deltaTime { get { return Engine.Step; } }
         public static float fixedDeltaTime { get { return Engine.Step; } }
-        public static float unscaledDeltaTime { get { return Engine.Step; } }
-        public static float realtimeSinceStartup { get { return (float)timeAsDouble; } }
-        public static int frameCount { get { return Engine.frame; } }
-        public static float timeScale { get; set; } = 1f;
     }
 }

@@ -12,9 +12,7 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     /// <summary>Touches last one frame; on the phone the first touch also stands for mouse button 0.</summary>
@@ -46,7 +44,6 @@ namespace UnityEngine
         {
             return button == 0 && current.Count > 0 && current[0].phase != TouchPhase.Ended && current[0].phase != TouchPhase.Canceled;
         }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && current.Count > 0 && current[0].phase == TouchPhase.Began; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && current.Count > 0 && current[0].phase == TouchPhase.Ended; }
     }
 
@@ -70,8 +67,6 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isPlaying { get { return true; } }
-        public static string temporaryCachePath { get { return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "fireworks-cache"); } }
 
         /// <summary>Raised when the app quits; the host ends then.</summary>
         public static event Action quitting;

@@ -53,8 +53,6 @@ namespace UnityEngine
             Engine.Sync(this);
         }
 
-        public bool CompareTag(string value) { return tag == value; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
@@ -120,16 +118,6 @@ namespace UnityEngine
             foreach (var c in components.ToArray()) Engine.Send(c, methodName, value);
         }
 
-        public static GameObject Find(string name)
-        {
-            foreach (var go in Engine.LiveObjects()) if (go.name == name) return go;
-            return null;
-        }
-        public static GameObject FindWithTag(string tag)
-        {
-            var all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.LiveObjects().FindAll(go => go.tag == tag).ToArray();

@@ -49,7 +49,6 @@ namespace UnityEngine
 
         /// <summary>Destroys at the end of the frame, or t seconds later.</summary>
         public static void Destroy(Object obj, float t = 0f) { Engine.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {

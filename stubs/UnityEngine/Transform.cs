@@ -74,11 +74,6 @@ namespace UnityEngine
             get { return rotation.eulerAngles; }
             set { rotation = Quaternion.Euler(value); }
         }
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
         public Vector3 up
         {
             get { return rotation * Vector3.up; }
@@ -103,7 +98,6 @@ namespace UnityEngine
             return new Vector3(Divide(d.x, localScale.x), Divide(d.y, localScale.y), Divide(d.z, localScale.z));
         }
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
         /// <summary>Moves along the object's own axes.</summary>
         public void Translate(Vector3 translation) { position += TransformDirection(translation); }
