@@ -217,9 +217,6 @@ namespace UnityEngine
     public struct ParticleCollisionEvent
     {
         public Vector3 intersection;
-        public Vector3 normal;
-        public Vector3 velocity;
-        public Component colliderComponent;
     }
 
     public class ParticleSystem : Component

@@ -38,7 +38,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return current.Count; } }
         public static Touch[] touches { get { return current.ToArray(); } }
-        public static Touch GetTouch(int index) { return current[index]; }
         public static Vector3 mousePosition { get { return current.Count > 0 ? (Vector3)current[0].position : Vector3.zero; } }
         public static bool GetMouseButton(int button)
         {
@@ -150,6 +149,5 @@ namespace UnityEngine
     public static class JsonUtility
     {
         public static T FromJson<T>(string json) { return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json); }
-        public static string ToJson(object obj) { return Newtonsoft.Json.JsonConvert.SerializeObject(obj); }
     }
 }

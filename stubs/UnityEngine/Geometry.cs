@@ -12,12 +12,8 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
         public static Color red => new Color(1f, 0f, 0f);
-        public static Color green => new Color(0f, 1f, 0f);
         public static Color blue => new Color(0f, 0f, 1f);
         public static Color white => new Color(1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-        public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f);
 
         public static bool operator ==(Color x, Color y) =>
             new Vector4(x.r, x.g, x.b, x.a) == new Vector4(y.r, y.g, y.b, y.a);
@@ -43,8 +39,6 @@ namespace UnityEngine
         public float width { get; set; }
         public float height { get; set; }
 
-        public float xMin { get => x; set { float xm = xMax; x = value; width = xm - x; } }
-        public float yMin { get => y; set { float ym = yMax; y = value; height = ym - y; } }
         public float xMax { get => x + width; set => width = value - x; }
         public float yMax { get => y + height; set => height = value - y; }
 
@@ -97,15 +91,6 @@ namespace UnityEngine
         }
 
         public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
-
-        public void Encapsulate(Vector3 p)
-        {
-            Vector3 lo = min, hi = max;
-            lo = new Vector3(Math.Min(lo.x, p.x), Math.Min(lo.y, p.y), Math.Min(lo.z, p.z));
-            hi = new Vector3(Math.Max(hi.x, p.x), Math.Max(hi.y, p.y), Math.Max(hi.z, p.z));
-            center = (lo + hi) * 0.5f;
-            extents = (hi - lo) * 0.5f;
-        }
 
         // Slab method; the distance is along the ray's normalized direction, 0 when the origin is inside.
         public bool IntersectRay(Ray ray, out float distance)

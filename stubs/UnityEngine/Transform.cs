@@ -119,7 +119,6 @@ namespace UnityEngine
             }
         }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public Transform Find(string childName) { return children.Find(c => c.name == childName); }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }

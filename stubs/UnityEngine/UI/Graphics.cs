@@ -7,7 +7,6 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : MonoBehaviour
     {
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
     public class Text : Graphic

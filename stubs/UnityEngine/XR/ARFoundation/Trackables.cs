@@ -13,7 +13,6 @@ namespace UnityEngine.Experimental.XR
 
         public TrackableId(ulong subId1, ulong subId2) { this.subId1 = subId1; this.subId2 = subId2; }
 
-        public static TrackableId invalidId { get { return new TrackableId(0, 0); } }
 
         /// <summary>A fresh id, as the device gives each trackable it finds.</summary>
         internal static TrackableId NewId() { return new TrackableId(0x5354414E44494E00UL, ++next); }
