@@ -31,7 +31,7 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        internal const string PackageName = "com.evralix.fireworksar";
+        internal const string PackageName = "com.example.fireworks";
         static byte[] storeKey = RandomNumberGenerator.GetBytes(32);
         static Dictionary<string, string> issued = new Dictionary<string, string>();
         static bool payNext;
