@@ -385,7 +385,6 @@ namespace UnityEngine
                 foreach (var pair in map)
                     if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, from.GetType(), map);
                 copy.name = source.name + "(Clone)";
-                copy.prefab = false;
                 if (parent != null) copy.transform.SetParent(parent, false);
                 else if (source.transform.parent != null)
                 {
