@@ -112,9 +112,9 @@ public static class Scenes
         Button("Shop Button", side.transform, gm.ToggleShopMode);
         var music = Button("Music Button", side.transform, null).gameObject.AddComponent<MusicMuter>();
         Set(music, ("_uiImage", music.GetComponent<Image>()), ("_muteImage", Sprite("Mute")), ("_soundImage", Sprite("Sound")));
-        var drawPanel = Make("Draw Panel", ui, typeof(RectTransform));
+        var drawPanel = Inactive(Make("Draw Panel", ui, typeof(RectTransform)));
         Button("Reset Line Button", drawPanel.transform, gm.ResetDrawnLine);
-        var mandalaPanel = Make("Mandala Panel", ui, typeof(RectTransform));
+        var mandalaPanel = Inactive(Make("Mandala Panel", ui, typeof(RectTransform)));
         Button("Reset Mandala Button", mandalaPanel.transform, gm.ResetDrawnMandala);
         Set(slider, ("_drawPanelObjects", new List<GameObject> { drawPanel }), ("_mandalaPanelObjects", new List<GameObject> { mandalaPanel }));
 

@@ -29,6 +29,7 @@ public class Chakra : Fireworks
         // reach the full speed.
         currentRigidbody.maxAngularVelocity = _maxAngularVelocity;
         _isSpinning = true;
+        _curveXinput = 0f;
     }
 
     public override void StartFirework()

@@ -542,17 +542,17 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public bool AddFirecracker(FireworkConfig config, bool atCentre, Vector3 position)
     {
+        Vector3 objectPosition = Vector3.zero;
+        if(Physics.Raycast(_renderCamera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.5f)), out RaycastHit hit))
+        {
+            objectPosition = hit.point;
+        }else{
+            return false;
+        }
         GameObject firework = ObjectPooler.current.getPooledObject(config.fireworkID);
 
         if(firework != null)
         {
-            Vector3 objectPosition = Vector3.zero;
-            if(Physics.Raycast(_renderCamera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.5f)), out RaycastHit hit))
-            {
-                objectPosition = hit.point;
-            }else{
-                return false;
-            }
             // Both branches use the same position, so atCentre and position do not change where
             // the firework goes.
             if(atCentre)

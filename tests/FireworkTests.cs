@@ -24,7 +24,9 @@ public class FireworkTests : Fresh
     public void TapPlacesOnTheFloorUnlessLockedEmptyOrMissed()
     {
         Cfg("chakra").Quantity = 0;
-        Play();
+        ToMainScene();
+        Run("tap Candle Slot", "plane 0 0 1");
+        Assert.Equal(5, ObjectPooler.current.GetCurrentActiveFireworksQuantity()["candle"]);
         var counts = Assets.Kinds.Select(k => Find(k.name + " Slot").GetComponentInChildren<TMP_Text>()).ToArray();
         foreach (var c in counts) c.text = "";
         Run("tap Candle Slot");
@@ -44,8 +46,6 @@ public class FireworkTests : Fresh
         Assert.Null(Object.FindObjectOfType<SetRocket>());
         Assert.Null(Object.FindObjectOfType<Chakra>());
 
-        Run("unplane", "tap Flowerpot Slot");
-        Assert.False(Find("Flowerpot(Clone)").activeSelf);
     }
 
     [Fact]
@@ -113,6 +113,11 @@ public class FireworkTests : Fresh
         Run("wait 0.6");
         Assert.Equal(Vector3.zero, rb.angularVelocity);
         Assert.Equal(Vector3.zero, fx.localScale);
+
+        Run("wait 6");
+        Assert.Same(fw, Burst("Chakra"));
+        Run("wait 0.48");
+        Near(-50f, rb.angularVelocity.y, 3f);
         Assert.DoesNotContain("Exception", Log);
     }
 

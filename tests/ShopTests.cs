@@ -199,7 +199,9 @@ public class ShopTests : Fresh
         var ads = Object.FindObjectOfType<AdManager>();
         ads.adSDK_Banner = ads.adSDK_Interstitial = ads.adSDK_Reward = AdManager.AdSDK.Unity;
         ads.SelectAdSDK();
-        Run("wait 0.1");
+        Run("wait 30");
+        Assert.Contains("[Unity Ads] showing video", Log);
+        Assert.DoesNotContain("Interstital not ready", Log);
         int coins = Coins;
         Run("click Shop Button", "click Free Coins Button", "wait 0.5");
         Assert.Contains("[Unity Ads] showing rewardedVideo", Log);

@@ -280,11 +280,11 @@ namespace EVRALIX{
         }
 
         /// <summary>
-        /// Asks Heyzap directly, whatever backend is selected for interstitials.
+        /// Unity Ads waits for its placement itself, so only Heyzap is asked.
         /// </summary>
         public bool isInterstitialReady()
         {
-            return HZInterstitialAd.IsAvailable();
+            return adSDK_Interstitial == AdSDK.Unity || HZInterstitialAd.IsAvailable();
         }
 
         #endregion
