@@ -45,7 +45,6 @@ public class FireworkTests : Fresh
         Assert.Equal(1, holder.childCount);
         Assert.Null(Object.FindObjectOfType<SetRocket>());
         Assert.Null(Object.FindObjectOfType<Chakra>());
-
     }
 
     [Fact]
