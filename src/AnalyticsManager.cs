@@ -19,7 +19,10 @@ public class AnalyticsManager
         if (customParams != null)
         {
             //Log analytics to unity
-            UnityEngine.Analytics.AnalyticsEvent.Custom(message, customParams);
+            if (config.Unity)
+            {
+                UnityEngine.Analytics.AnalyticsEvent.Custom(message, customParams);
+            }
 
             //Log analytics to firebase
             List<Parameter> CustomParams = new List<Parameter>();
@@ -60,7 +63,10 @@ public class AnalyticsManager
         else
         {
             //Log analytics to unity
-            UnityEngine.Analytics.AnalyticsEvent.Custom(message);
+            if (config.Unity)
+            {
+                UnityEngine.Analytics.AnalyticsEvent.Custom(message);
+            }
             //Log analytics to firebase
             FirebaseAnalytics.LogEvent(message);
             if (config.PlayFab)

@@ -84,9 +84,14 @@ public class Fireworks : MonoBehaviour, IFireworks
 
     public void OnDisable()
     {
-        // Cancels pending StartFirework/StopFirework calls and puts the intact model back.
+        // Cancels pending StartFirework/StopFirework calls, drops a running effect and puts the
+        // intact model back.
         StopAllCoroutines();
         CancelInvoke();
+        if(particleSystemObject != null)
+        {
+            Destroy(particleSystemObject);
+        }
         DespawnDestroyedObject();
     }
 

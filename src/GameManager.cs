@@ -170,6 +170,12 @@ public class GameManager : MonoBehaviour
         UserAccountManager.Instance.OnConfigSynced += OnConfigSynced;
         OnConfigSynced();
     }
+    private void OnDestroy()
+    {
+        UserAccountManager userAccountManager = FindObjectOfType<UserAccountManager>();
+        if (userAccountManager != null)
+            userAccountManager.OnConfigSynced -= OnConfigSynced;
+    }
     IEnumerator RequestPermission()
     {
         yield return  Application.RequestUserAuthorization(UserAuthorization.Microphone);
@@ -495,10 +501,10 @@ public class GameManager : MonoBehaviour
         _currentTime = 0;
         while (true)
         {
-            _currentTime += 1;
             int[] convertedTime = ConvertSecondsToMinuteSecond(_currentTime);
             _recordTimeText.text = convertedTime[0] + ":" + convertedTime[1];
             yield return new WaitForSecondsRealtime(1);
+            _currentTime += 1;
         }
     }
 

@@ -58,6 +58,6 @@ public class ObjectDestroyer : MonoBehaviour
         {
             yield return new WaitForSeconds(1f);
         }
-        Destroy();
+        InstantDestroy();
     }
 }

@@ -52,7 +52,7 @@ public class RewardsManager : MonoBehaviour
                 FunctionName = "UpdateCoins",
                 FunctionParameter = d,
                 GeneratePlayStreamEvent = true,
-            }, (result) =>{Debug.Log("Synced Coins");}, (error) => { });
+            }, (result) =>{Debug.Log("Synced Coins");}, (error) => { Debug.Log(error.ErrorMessage); });
             _shopping?.GrantCoins(_grant_amount);
             return;
         }

@@ -79,14 +79,24 @@ public class Shopping : MonoBehaviour
         {
             // Records false for null or inactive entries so OnDisable leaves them inactive instead
             // of switching them on.
-            _objectsState.Add(t != null && t.activeInHierarchy);
-            if (t != null && t.activeInHierarchy)
+            _objectsState.Add(t != null && t.activeSelf);
+            if (t != null && t.activeSelf)
             {
                 t.SetActive(false);
             }
         }
 
         OnConfigSynced();
+    }
+
+    private void OnDestroy()
+    {
+        // Found, not made: on quit the account manager may already be gone.
+        UserAccountManager userAccountManager = FindObjectOfType<UserAccountManager>();
+        if (userAccountManager != null)
+        {
+            userAccountManager.OnConfigSynced -= OnConfigSynced;
+        }
     }
 
     private void OnDisable()

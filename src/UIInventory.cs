@@ -41,7 +41,7 @@ public class UIInventory : MonoBehaviour, IPointerUpHandler
     private void OnFireworkCountChanged(string fireworkID, int count)
     {
         // Skips rewriting the label when the text already matches.
-        bool countIsSame = count.ToString() == _countText.text;
+        bool countIsSame = count.ToString() == _countText?.text;
         if (fireworkID == _fireworkConfig.fireworkID && _countText != null && !countIsSame)
         {
             _countText.text = count.ToString();

@@ -100,8 +100,9 @@ public class UIShop : MonoBehaviour, IPointerUpHandler
             else if (_shopping.DecreasePlayerCoinsBy(_shopCost) && !_fireworkConfig.isLocked)
             {
                 // Clamps the held quantity at the maximum. Example: 95 held, pack 10, max 100
-                // gives 100. The full pack is still charged and still passed to
+                // gives 100. The full pack is still charged, and only the 5 that fit are passed to
                 // UpdateCurrentFireworkQuantity.
+                int heldBefore = _currentQuantity;
                 if (_currentQuantity + _shopQuantity > _fireworkConfig.maxQuantity)
                 {
                     _currentQuantity += (_fireworkConfig.maxQuantity - _currentQuantity);
@@ -112,7 +113,7 @@ public class UIShop : MonoBehaviour, IPointerUpHandler
                 }
 
                 _currentQuantityField.text = _currentQuantity.ToString();
-                _gameManager.UpdateCurrentFireworkQuantity(_fireworkConfig.fireworkID, _shopQuantity);
+                _gameManager.UpdateCurrentFireworkQuantity(_fireworkConfig.fireworkID, _currentQuantity - heldBefore);
                 _fireworkConfig.Quantity = _currentQuantity;
 
                 // Null callbacks: the result of the server purchase is not handled here.

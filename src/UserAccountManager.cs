@@ -165,6 +165,10 @@ public class UserAccountManager : Singleton<UserAccountManager>
                 UpdateCoins(syncUserAccountResponse.UserInventory.VirtualCurrency["CO"], syncUserAccountResponse.UserInventory.VirtualCurrency["RD"]);
                 UpdateInventory(syncUserAccountResponse.Catalog.Catalog, syncUserAccountResponse.UserInventory.Inventory, userDataRecord);
             }
+            else
+            {
+                Debug.Log(result.Error.Message);
+            }
         }, (error) => { Debug.Log(error.ErrorMessage); });
     }
 
@@ -202,7 +206,7 @@ public class UserAccountManager : Singleton<UserAccountManager>
                     FunctionName = "UpdateCoins",
                     FunctionParameter = d,
                     GeneratePlayStreamEvent = true,
-                }, (result) => { Debug.Log("Synced Coins"); }, (error) => { });
+                }, (result) => { Debug.Log("Synced Coins"); }, (error) => { Debug.Log(error.ErrorMessage); });
             }
         }
         else
@@ -242,7 +246,7 @@ public class UserAccountManager : Singleton<UserAccountManager>
             FunctionName = "SyncInventoryItems",
             FunctionParameter = package,
             GeneratePlayStreamEvent = true,
-        }, (result) => { Debug.Log("Synced Packages"); }, (error) => { });
+        }, (result) => { Debug.Log("Synced Packages"); }, (error) => { Debug.Log(error.ErrorMessage); });
     }
 
     void ConsumeItem(FireworkConfig config, int consumeCount, Action<PlayFab.ClientModels.PurchaseItemResult> success, Action<PlayFabError> error)
@@ -431,7 +435,7 @@ public class UserAccountManager : Singleton<UserAccountManager>
             FunctionName = "ConsumeItems",
             FunctionParameter = package,
             GeneratePlayStreamEvent = true,
-        }, (result) => { Debug.Log("Synced Packages"); }, (error) => { });
+        }, (result) => { Debug.Log("Synced Packages"); }, (error) => { Debug.Log(error.ErrorMessage); });
     }
 
     void UpdateItems(Dictionary<string, int> package, string FunctionName, Action<PlayFab.ClientModels.ExecuteCloudScriptResult> cloudScriptResult = null)
@@ -444,14 +448,14 @@ public class UserAccountManager : Singleton<UserAccountManager>
         }, (result) =>
         {
             cloudScriptResult?.Invoke(result);
-        }, (error) => { });
+        }, (error) => { Debug.Log(error.ErrorMessage); });
     }
 
     #endregion
 
     void OnApplicationPause(bool pauseStatus)
     {
-        if (pauseStatus == true)
+        if (pauseStatus == true && PlayFabClientAPI.IsClientLoggedIn())
         {
             SyncUserAccount();
         }

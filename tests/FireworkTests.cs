@@ -29,13 +29,14 @@ public class FireworkTests : Fresh
         Assert.Equal(5, ObjectPooler.current.GetCurrentActiveFireworksQuantity()["candle"]);
         var counts = Assets.Kinds.Select(k => Find(k.name + " Slot").GetComponentInChildren<TMP_Text>()).ToArray();
         foreach (var c in counts) c.text = "";
+        Put(Find("Cracker Garland Slot").GetComponent<UIInventory>(), "_countText", null);
         Run("tap Candle Slot");
         var candle = Find("Candle(Clone)");
         var holder = Find("Object Holder").transform;
         Assert.True(candle.activeInHierarchy);
         Assert.Same(holder, candle.transform.parent);
         Assert.True(Vector3.Distance(new Vector3(0, 0.05f, 1.5f), candle.transform.position) < 1e-4f);
-        Assert.Equal(new[] { "4", "0", "5", "5", "5", "5", "5", "5" }, counts.Select(c => c.text));
+        Assert.Equal(new[] { "4", "0", "", "5", "5", "5", "5", "5" }, counts.Select(c => c.text));
 
         Run("tap Set Rocket Slot");
         Assert.Equal("Unlock this item from Shop.", Toast());
@@ -90,6 +91,14 @@ public class FireworkTests : Fresh
             Run($"tap {n} Slot");
             Assert.True(go.activeInHierarchy && !fw.IsLit && fw.normalObject.activeSelf && broken == null);
         }
+        // Fallen out of bounds, it goes back at once, and its timer keeps off the reused firework.
+        Run("hit Sparkling Cracker(Clone) 3", "wait 6.1");
+        var fallen = Find("Sparkling Cracker(Clone)");
+        fallen.transform.position = new Vector3(0, -11, 0);
+        Run("wait 1");
+        Assert.False(fallen.activeSelf);
+        Run("tap Sparkling Cracker Slot", "wait 1");
+        Assert.True(fallen.activeSelf);
         Assert.DoesNotContain("Exception", Log);
     }
 

@@ -47,12 +47,16 @@ public class HelperTests : Fresh
         AnalyticsManager.Custom("Ten Params", many.Take(10).ToDictionary(p => p.Key, p => p.Value), new AnalyticsConfig { PlayFab = false });
         AnalyticsManager.Custom("No Params");
         AnalyticsManager.Custom("Quiet", null, new AnalyticsConfig { PlayFab = false });
+        AnalyticsManager.Custom("Not Unity", null, new AnalyticsConfig { Unity = false });
+        AnalyticsManager.Custom("Not Unity Params", many, new AnalyticsConfig { Unity = false });
         Run("wait 0.1");
         Assert.Equal(11, AnalyticsEvent.Events.Single(e => e.Name == "Many Params").Data.Count);
         Assert.Empty(FirebaseAnalytics.Events.Single(e => e.Name == "Many Params").Parameters);
         Assert.Equal(10, FirebaseAnalytics.Events.Single(e => e.Name == "Ten Params").Parameters.Length);
         Assert.Single(AnalyticsEvent.Events, e => e.Name == "Quiet");
         Assert.Single(FirebaseAnalytics.Events, e => e.Name == "Quiet");
+        Assert.DoesNotContain(AnalyticsEvent.Events, e => e.Name.StartsWith("Not Unity"));
+        Assert.Equal(2, FirebaseAnalytics.Events.Count(e => e.Name.StartsWith("Not Unity")));
         var names = PlayFabTitle.Current.PlayerEvents.Select(e => e.EventName).ToList();
         Assert.Contains("many_params", names);
         Assert.Contains("no_params", names);

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Firebase.Analytics;
 using NatCorderU.Core;
 using NatCorderU.Core.Recorders;
@@ -48,9 +49,9 @@ public class RecordingTests : Fresh
         Assert.True(Find("Watermark").activeSelf);
         Assert.True(Find("Record Button").GetComponent<Animator>().GetBool("play"));
         Assert.True(Find("Record Time Text").activeSelf);
-        Assert.Equal("0:1", Timer);
+        Assert.Equal("0:0", Timer);
         Run("wait 1");
-        Assert.Equal("0:2", Timer);
+        Assert.Equal("0:1", Timer);
         Put(gm, "_currentTime", 59);
         Run("wait 1");
         Assert.Equal("1:0", Timer);
@@ -105,7 +106,8 @@ public class RecordingTests : Fresh
         ToMainScene();
         var replay = Find("Replay Cam").GetComponent<ReplayCam>();
         var mic = replay.microphoneSource;
-        Run("click Replay Record Button");
+        // The microphone has no samples in its first frame: waiting for them must not hang the game.
+        Assert.True(Task.Run(() => Run("click Replay Record Button")).Wait(5000));
         Assert.Contains("NatCorder: recording MP4 720x1280 @30fps 5909760bps keyframe 3, 48000Hz 2ch", Log);
         Assert.True(Microphone.IsRecording(null));
         Assert.True(mic.isPlaying && mic.loop && mic.mute && mic.timeSamples > 0);

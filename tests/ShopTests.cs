@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using EVRALIX;
@@ -7,6 +8,7 @@ using PlayFab;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Advertisements;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.UI.ProceduralImage;
 using Xunit;
@@ -24,6 +26,7 @@ public class ShopTests : Fresh
     public void ShopOpensWithItsEntriesAndClosesBackToPlay()
     {
         ToMainScene();
+        Get<List<GameObject>>(Find("Shop Panel").GetComponent<Shopping>(), "_objectsToDisable").Add(Find("Mode Text"));
         Find("Shop Button").GetComponent<Button>().onClick.Invoke();
         Assert.Equal(new Vector4(24, 24, 24, 24), Find("Shop Header").GetComponent<ProceduralImage>().radius);
         Run("wait 0.1");
@@ -45,12 +48,20 @@ public class ShopTests : Fresh
         Assert.True(Find("Record Holder").activeSelf);
         Assert.True(Find("Mode Panel").activeSelf);
         Assert.True(Find("Side Panel").activeSelf);
+        Assert.True(Find("Mode Text").activeSelf);
         Assert.Equal("Play Mode", Find("Mode Text").GetComponent<Text>().text);
 
         DynamicData.Config.Features.recording_enabled = false;
         Run("click Shop Button", "click Close Shop Button");
         Assert.False(Find("Record Holder").activeSelf);
         Assert.Equal(list.Count, Find("Shop Content").transform.childCount);
+
+        // After a scene load, a later sign-in reaches no destroyed shop.
+        SceneManager.LoadSceneAsync(2);
+        Run("wait 0.1");
+        PlayFabAuthService.Instance.Authenticate();
+        Run("wait 0.2");
+        Assert.DoesNotContain("Exception", Log);
     }
 
     [Fact]
@@ -82,7 +93,7 @@ public class ShopTests : Fresh
         Run("tap " + Entry("Chakra"));
         Assert.Equal("50", Held("Chakra"));
         Assert.Equal(50, (int)Assets.Config("chakra").Quantity);
-        Assert.Equal(pool + 5, GameManager.current.GetCurrentFireworkQunatity("chakra"));
+        Assert.Equal(pool + 2, GameManager.current.GetCurrentFireworkQunatity("chakra"));
         coins = Coins;
 
         var banner = Find(Entry("Chakra")).transform.Find("Max Limit Banner").gameObject;

@@ -11,6 +11,11 @@ namespace PlayFab
 {
     public static class PlayFabClientAPI
     {
+        static bool loggedIn;
+
+        /// <summary>True once a login has answered.</summary>
+        public static bool IsClientLoggedIn() { return loggedIn; }
+
         static void Call<TRequest, TResult>(string api, TRequest request, Func<PlayFabTitle, TRequest, TResult> serve,
             Action<TResult> resultCallback, Action<PlayFabError> errorCallback, object customData)
             where TRequest : PlayFabRequestCommon, new() where TResult : PlayFabResultCommon
@@ -39,6 +44,7 @@ namespace PlayFab
                 }
                 result.Request = request;
                 result.CustomData = customData;
+                if (result is LoginResult) loggedIn = true;
                 resultCallback?.Invoke(result);
             });
         }

@@ -110,7 +110,7 @@ namespace UnityEngine
             started = Time.timeAsDouble;
             return AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
         }
-        public static int GetPosition(string deviceName) { return started < 0 ? 0 : 1 + (int)((Time.timeAsDouble - started) * 48000); }
+        public static int GetPosition(string deviceName) { return started < 0 ? 0 : (int)((Time.timeAsDouble - started) * 48000); }
         public static bool IsRecording(string deviceName) { return started >= 0; }
         public static void End(string deviceName) { started = -1; }
     }

@@ -5,6 +5,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -48,7 +53,8 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (active == value || destroyed) return;
+            if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+            if (active == value) return;
             active = value;
             Engine.Sync(this);
         }

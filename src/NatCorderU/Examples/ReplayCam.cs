@@ -3,6 +3,7 @@ using NatCorderU.Core;
 using NatCorderU.Core.Recorders;
 using NatCorderU.Core.Clocks;
 using System.IO;
+using System.Collections;
 
 namespace NatCorderU.Examples {
     public class ReplayCam : MonoBehaviour {
@@ -34,19 +35,19 @@ namespace NatCorderU.Examples {
             this.videoRecorder = CameraRecorder.Create(Camera.main, recordingClock);
             if (container == Container.GIF) videoRecorder.recordEveryNthFrame = 5; // 30FPS -> 6FPS
             if (recordMicrophone) {
-                StartMicrophone();
+                StartCoroutine(StartMicrophone());
                 this.audioRecorder = AudioRecorder.Create(microphoneSource, true, recordingClock);
             }
         }
 
         /// <summary>
-        /// Loops a 60 s, 48 kHz clip from the default device and busy-waits until it has samples,
-        /// then starts playback at the write position so the source follows the live input.
+        /// Loops a 60 s, 48 kHz clip from the default device and waits frame by frame until it has
+        /// samples, then starts playback at the write position so the source follows the live input.
         /// </summary>
-        private void StartMicrophone () {
+        private IEnumerator StartMicrophone () {
             // Rewind audio and play
             microphoneSource.clip = Microphone.Start(null, true, 60, 48000);
-            while (Microphone.GetPosition(null) <= 0);
+            while (Microphone.GetPosition(null) <= 0) yield return null;
             microphoneSource.timeSamples = Microphone.GetPosition(null);
             microphoneSource.loop = true;
             microphoneSource.Play();
