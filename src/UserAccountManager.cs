@@ -9,8 +9,8 @@ using UnityEngine;
 [Serializable]
 public class SyncUserAccount
 {
-    public Rootobject UserInventory;
-    public GrantItems Catalog;
+    public GetUserInventoryResult UserInventory;
+    public GetCatalogItemsResult Catalog;
 }
 [Serializable]
 public class GrantItemsResult
