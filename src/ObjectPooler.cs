@@ -35,7 +35,7 @@ public class ObjectPooler : MonoBehaviour
         foreach (var item in _poolObjects)
         {
             item.pooledObjects = new List<GameObject>();
-            item.poolCapacity = (int)item.fireworkConfig.Quantity;
+            item.poolCapacity = item.fireworkConfig.Quantity;
             item.currentActiveQuantity = item.poolCapacity;
         }
         if (_gameManager != null)

@@ -114,7 +114,7 @@ public class Shopping : MonoBehaviour
     {
         // Works on a plain int copy so the stored balance changes only when the purchase succeeds.
         // Example: 50 coins, amount 80 gives -30, returns false and leaves 50 unchanged.
-        int decreasedCoins = (int)_playerConfig.Coins;
+        int decreasedCoins = _playerConfig.Coins;
         decreasedCoins -= amount;
 
         if (decreasedCoins < 0)
@@ -123,7 +123,7 @@ public class Shopping : MonoBehaviour
         }
         else
         {
-            _playerConfig.Coins = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)decreasedCoins;
+            _playerConfig.Coins = decreasedCoins;
             _playerCoinsText.text = decreasedCoins.ToString();
             return true;
         }
@@ -132,7 +132,7 @@ public class Shopping : MonoBehaviour
     public void GrantCoins(int amount)
     {
         // A negative amount would lower the balance with no floor check.
-        _playerConfig.Coins = (int)_playerConfig.Coins + amount;
+        _playerConfig.Coins = _playerConfig.Coins + amount;
         _playerCoinsText.text = _playerConfig.Coins.ToString();
     }
 

@@ -189,9 +189,9 @@ public class UserAccountManager : Singleton<UserAccountManager>
         {
             if (rewardCoins > 0)
             {
-                PlayerConfig.Coins = (int)PlayerConfig.Coins + rewardCoins;
+                PlayerConfig.Coins = PlayerConfig.Coins + rewardCoins;
             }
-            int dif = ((int)PlayerConfig.Coins - serverCoins);
+            int dif = PlayerConfig.Coins - serverCoins;
 
             if (dif != 0)
             {
@@ -312,7 +312,7 @@ public class UserAccountManager : Singleton<UserAccountManager>
                     isOwned = true;
 
                 }
-                else if (userData != null && userData.items.Find(x => x == firework.fireworkID) != null && (int)localQuantity > 0)
+                else if (userData != null && userData.items.Find(x => x == firework.fireworkID) != null && localQuantity > 0)
                 {
                     if (firework.IsLocked)
                     { 
@@ -320,7 +320,7 @@ public class UserAccountManager : Singleton<UserAccountManager>
                     }
                     update.Add(firework.fireworkID, localQuantity);
                 }
-                else if (!firework.IsLocked && (int)localQuantity > 0)
+                else if (!firework.IsLocked && localQuantity > 0)
                 {
                     update.Add(firework.fireworkID, localQuantity); 
                     isOwned = true;
