@@ -49,8 +49,7 @@ public class ObjectPooler : MonoBehaviour
         Dictionary<string, int> pool = new Dictionary<string, int>();
         foreach (var item in _poolObjects)
         {
-            int quantity = item.poolCapacity;
-            pool.Add(item.fireworkConfig.fireworkID, quantity);
+            pool.Add(item.fireworkConfig.fireworkID, item.poolCapacity);
         }
 
         return pool;
@@ -61,8 +60,7 @@ public class ObjectPooler : MonoBehaviour
         Dictionary<string, int> pool = new Dictionary<string, int>();
         foreach (var item in _poolObjects)
         {
-            int quantity = item.currentActiveQuantity;
-            pool.Add(item.fireworkConfig.fireworkID, quantity);
+            pool.Add(item.fireworkConfig.fireworkID, item.currentActiveQuantity);
         }
 
         return pool;

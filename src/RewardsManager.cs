@@ -41,16 +41,14 @@ public class RewardsManager : MonoBehaviour
             });
             Singleton<NotificationManager>.Instance.ShowToast(string.Format("You have received {0} coins", _grant_amount));
 
-            var d = new
-            {
-                _COUNT = _grant_amount,
-                _COINS_SYNCED = PlayerConfig.Coins
-            };
-
             PlayFab.PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest()
             {
                 FunctionName = "UpdateCoins",
-                FunctionParameter = d,
+                FunctionParameter = new
+                {
+                    _COUNT = _grant_amount,
+                    _COINS_SYNCED = PlayerConfig.Coins
+                },
                 GeneratePlayStreamEvent = true,
             }, (result) =>{Debug.Log("Synced Coins");}, (error) => { Debug.Log(error.ErrorMessage); });
             _shopping?.GrantCoins(_grant_amount);

@@ -10,7 +10,6 @@ public class UniformModifier : ProceduralImageModifier
 
     public override Vector4 CalculateRadius(Rect imageRect)
     {
-        float max = radius;
-        return new Vector4(max, max, max, max);
+        return new Vector4(radius, radius, radius, radius);
     }
 }

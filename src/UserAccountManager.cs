@@ -145,16 +145,14 @@ public class UserAccountManager : Singleton<UserAccountManager>
     int syncCounter;
     void SyncUserAccount()
     {
-        var d = new
-        {
-            _SESSION_COUNT = DynamicData.SessionCount,
-            _SYNC_COUNT = syncCounter
-        };
-
         PlayFab.PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest()
         {
             FunctionName = "SyncUserAccount",
-            FunctionParameter = d,
+            FunctionParameter = new
+            {
+                _SESSION_COUNT = DynamicData.SessionCount,
+                _SYNC_COUNT = syncCounter
+            },
             GeneratePlayStreamEvent = true,
         }, (result) =>
         {
@@ -195,16 +193,14 @@ public class UserAccountManager : Singleton<UserAccountManager>
 
             if (dif != 0)
             {
-                var d = new
-                {
-                    _DIF = dif,
-                    _REWARD_COUNT = rewardCoins
-                };
-
                 PlayFab.PlayFabClientAPI.ExecuteCloudScript(new ExecuteCloudScriptRequest()
                 {
                     FunctionName = "UpdateCoins",
-                    FunctionParameter = d,
+                    FunctionParameter = new
+                    {
+                        _DIF = dif,
+                        _REWARD_COUNT = rewardCoins
+                    },
                     GeneratePlayStreamEvent = true,
                 }, (result) => { Debug.Log("Synced Coins"); }, (error) => { Debug.Log(error.ErrorMessage); });
             }
