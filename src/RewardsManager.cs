@@ -82,7 +82,7 @@ public class RewardsManager : MonoBehaviour
             else
             {
                 AnalyticsManager.Custom("click_free_coins_failed");
-                Singleton<NotificationManager>.Instance.ShowToast("Reward video not ready. Please try again after some time");
+                Singleton<NotificationManager>.Instance.ShowToast(GlobalStrings.NOTIFICATION_REWARDVIDEO_FAILED);
                 _adManager.LoadRewardVideo(RewardMode.Coins);
             }
         }
@@ -90,7 +90,7 @@ public class RewardsManager : MonoBehaviour
         {
             AnalyticsManager.Custom("click_free_coins_disabled");
             Debug.Log("get Rewarded Failed");
-            Singleton<NotificationManager>.Instance.ShowToast("Reward video not ready. Please try again after some time");
+            Singleton<NotificationManager>.Instance.ShowToast(GlobalStrings.NOTIFICATION_REWARDVIDEO_FAILED);
         }
     }
 
@@ -109,7 +109,7 @@ public class RewardsManager : MonoBehaviour
             }
             else
             {
-                Singleton<NotificationManager>.Instance.ShowToast("Reward video not ready. Please try again after some time");
+                Singleton<NotificationManager>.Instance.ShowToast(GlobalStrings.NOTIFICATION_REWARDVIDEO_FAILED);
                 _adManager.LoadRewardVideo(RewardMode.Coins);
             }
         }
@@ -117,7 +117,7 @@ public class RewardsManager : MonoBehaviour
         {
             Debug.Log("UnlockItem Failed");
             AnalyticsManager.Custom("click_unlock_item_failed");
-            Singleton<NotificationManager>.Instance.ShowToast("Reward video not ready. Please try again after some time");
+            Singleton<NotificationManager>.Instance.ShowToast(GlobalStrings.NOTIFICATION_REWARDVIDEO_FAILED);
         }
     }
 }
