@@ -18,7 +18,7 @@ public class CrackerGarland : Fireworks
     /// Index of the next cracker to destroy. DestroyCracker advances it and stops at the cracker
     /// count.
     /// </summary>
-    int i = 0;
+    int _nextCrackerIndex = 0;
     
     /// <summary>
     /// Hides the base Awake, so base.Awake must be called to get the rigidbody and destroyer.
@@ -98,11 +98,11 @@ public class CrackerGarland : Fireworks
     void DestroyCracker()
     {
         // There can be more particle objects than crackers. Extra bursts then destroy nothing.
-        if(i == _allCrackerObjects.Count)
+        if(_nextCrackerIndex == _allCrackerObjects.Count)
         {
             return;
         }
-        Destroy(_allCrackerObjects[i++], .1f);
+        Destroy(_allCrackerObjects[_nextCrackerIndex++], .1f);
     }
 
     List<Transform> GetAllChildren(Transform transf)

@@ -99,7 +99,7 @@ public class Fireworks : MonoBehaviour, IFireworks
     /// Returns true if lit now or already. Returns false while the hit count is below the
     /// threshold: with threshold 3, the third Lit(1) lights it.
     /// </summary>
-    public bool Lit(int num)
+    public bool Lit(int numberOfCollisions)
     {
         if(_isLit)
         {
@@ -107,7 +107,7 @@ public class Fireworks : MonoBehaviour, IFireworks
             return true;
         }
 
-        _numberOfCollisions += num;
+        _numberOfCollisions += numberOfCollisions;
         if(_numberOfCollisions < fireworksConfig.numberOfCollisionToLight)
         {
             return false;

@@ -3,5 +3,5 @@
 /// </summary>
 public interface IFireworks
 {
-    bool Lit(int num);
+    bool Lit(int numberOfCollisions);
 }

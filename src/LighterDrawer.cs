@@ -39,20 +39,20 @@ public class LighterDrawer : MonoBehaviour
         StopAllCoroutines();
     }
 
-    private int i = 0;
+    private int _gradientIndex = 0;
     IEnumerator AnimateLineGradients()
     {
         while (_lines != null)
         {
             foreach (var line in _lines)
             {
-                if (i == _gradients.Count)
+                if (_gradientIndex == _gradients.Count)
                 {
-                    i = 0;
+                    _gradientIndex = 0;
                 }
-                line.colorGradient = _gradients[i];
+                line.colorGradient = _gradients[_gradientIndex];
             }
-            i++;
+            _gradientIndex++;
             yield return new WaitForSecondsRealtime(_gradientSwitchDuration);
         }
         yield return null;
@@ -90,9 +90,9 @@ public class LighterDrawer : MonoBehaviour
                 if (touch.phase == TouchPhase.Ended && _currentNumberOfPoints > 0)
                 {
                     SimplifyLine();
-                    var newNewLine = Instantiate(_line.gameObject, transform);
+                    var newLine = Instantiate(_line.gameObject, transform);
                     _currentNumberOfPoints = 0;
-                    _lines.Add(newNewLine.GetComponent<LineRenderer>());
+                    _lines.Add(newLine.GetComponent<LineRenderer>());
                     if (OnLineDrawn != null)
                     {
                         OnLineDrawn();
@@ -124,9 +124,9 @@ public class LighterDrawer : MonoBehaviour
             if (Input.GetMouseButtonUp(0) && _currentNumberOfPoints > 0)
             {
                 SimplifyLine();
-                var newNewLine = Instantiate(_line.gameObject, transform);
+                var newLine = Instantiate(_line.gameObject, transform);
                 _currentNumberOfPoints = 0;
-                _lines.Add(newNewLine.GetComponent<LineRenderer>());
+                _lines.Add(newLine.GetComponent<LineRenderer>());
                 if (OnLineDrawn != null)
                 {
                     OnLineDrawn();

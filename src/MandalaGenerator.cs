@@ -56,20 +56,20 @@ public class MandalaGenerator : MonoBehaviour
         StartCoroutine(AnimateLineGradients());
     }
 
-    private int i = 0;
+    private int _gradientIndex = 0;
     IEnumerator AnimateLineGradients()
     {
         while (_lines != null && _lines.Count == _numberOfPoints)
         {
             foreach (var line in _lines)
             {
-                if (i == _gradients.Count)
+                if (_gradientIndex == _gradients.Count)
                 {
-                    i = 0;
+                    _gradientIndex = 0;
                 }
-                line.colorGradient = _gradients[i];
+                line.colorGradient = _gradients[_gradientIndex];
             }
-            i++;
+            _gradientIndex++;
             yield return new WaitForSecondsRealtime(_gradientSwitchDuration);
         }
         yield return null;

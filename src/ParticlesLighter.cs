@@ -20,9 +20,9 @@ public class ParticlesLighter : MonoBehaviour
         }
         foreach (var particleSystem in _particleSystems)
         {
-            int number = particleSystem.GetCollisionEvents(other, _collsionEvents);
+            int numberOfCollisions = particleSystem.GetCollisionEvents(other, _collsionEvents);
             IFireworks firework = other.gameObject.GetComponentInParent<IFireworks>();
-            if (firework != null && firework.Lit(number))
+            if (firework != null && firework.Lit(numberOfCollisions))
             {
                 break;
             }
